@@ -373,7 +373,8 @@ namespace SeeSharpTools.JY.DSP.Utility
                         indexM++;
                         indexAM++;
                     }
-                    int indexN = 1;
+                    storeN[pointerN] = 0;
+                    int indexN = 0;
                     int indexBN = N - pointerN;
                     while (indexN < N)
                     {
