@@ -33,10 +33,11 @@ namespace SeeSharpTools.JY.DSP.Utility.Tests
         [InlineData(Mode.LSB_First)]
         public void DigitalToBoolAndBack(Mode mode)
         {
-            byte[,] digital = { { 1, 0 }, { 0, 1 } };
+            byte[,] digital = { { 1, 0 }, { 1, 1 } };
             bool[,] bools = new bool[2, 2];
             SignalOperation.Digital.DigitalToBool(digital, ref bools, mode);
-            Assert.Equal(new bool[,] { { true, false }, { false, true } }, bools);
+            bool msb = mode == Mode.MSB_First;
+            Assert.Equal(new bool[,] { { msb, !msb }, { true, true } }, bools);
 
             byte[,] back = new byte[2, 2];
             SignalOperation.Digital.BoolToDigital(bools, ref back, mode);

@@ -1115,7 +1115,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                     {
                         for (int j = src.GetLength(1) - 1; j >= 0; j--)
                         {
-                            dst[i, j] = src[i, j] == 0 ? false : true;
+                            dst[i, src.GetLength(1) - 1 - j] = src[i, j] == 0 ? false : true;
                         }
                     }
                 }
@@ -1145,7 +1145,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                     {
                         for (int j = src.GetLength(1) - 1; j >= 0; j--)
                         {
-                            dst[i, j] = src[i, j] == false ? (byte)0 : (byte)1;
+                            dst[i, src.GetLength(1) - 1 - j] = src[i, j] == false ? (byte)0 : (byte)1;
                         }
                     }
                 }
