@@ -176,7 +176,7 @@ namespace SeeSharpTools.JY.DSP.Utility
             double[] result = new double[N];
             for (int i = 0; i < N; i++)
             {
-                double d = (double)(i - N / 2) / (double)(N / 2);
+                double d = (double)(i - N / 2) / (N / 2);
                 result[i] = x[i] * SpecialFunctions.BesselI0(beta * Math.Sqrt(1 - Math.Pow(d, 2))) / SpecialFunctions.BesselI0(beta);
             }
 
@@ -653,7 +653,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                     throw new Exception("降采样因子必须小于输入序列长度");
                 }
 
-                double[] downsampled = new double[(int)Math.Floor((double)(x.Length / downsamplingFactor))];
+                double[] downsampled = new double[x.Length / downsamplingFactor];
 
                 for (int i = 0; i < downsampled.Length; i++)
                 {
@@ -968,15 +968,15 @@ namespace SeeSharpTools.JY.DSP.Utility
                     double Beta = (0.1102 * (Alpha_dB - 8.7));
                     double N = Math.Ceiling((Alpha_dB - 8) / (2.285 * (ws - wp) * 2 * Math.PI / fs));
                     int N_FIR = (int)(2 * Math.Ceiling(N / 2));
-                    double[] win = KaiserBesselWindows(Enumerable.Repeat(1, N_FIR).Select(num => (double)num).ToArray(), Beta);
+                    double[] win = KaiserBesselWindows(Enumerable.Repeat(1.0, N_FIR).ToArray(), Beta);
                     win = win.Concat(new double[] { win[0] }).ToArray();
                     double[] sinc = Generation.Analog.SincPattern(N_FIR + 1, 1, N_FIR / (2 * fs), 1 / fs);
-                    sinc = sinc.Select(num => (double)num / fs).ToArray();
+                    sinc = sinc.Select(num => num / fs).ToArray();
                     double[] fTemp = win.Zip(sinc, (num1, num2) => num1 * num2).ToArray();
                     double FIRFs = fs;
                     double step = FIRFs * (originalSamplingRate < newSamplingRate ? 1 : newSamplingRate / originalSamplingRate);
                     int mid_point = ArrayMax(fTemp);
-                    int tapCount = (int)Math.Ceiling((double)mid_point * 2 / step);
+                    int tapCount = (int)Math.Ceiling(mid_point * 2 / step);
                     double offset = mid_point / step;
                     double[] f = fTemp.Select(num => num * step).ToArray();
                     int k = (int)Math.Ceiling(2.0 + offset);
@@ -1257,7 +1257,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                         src.GetArraySubset(i, ref subArray1, MajorOrder.RowMajor);
                         if (subArray1[j] == 1)
                         {
-                            temp = (uint)(ints[j] | temp);
+                            temp = ints[j] | temp;
                         }
                     }
                     dst[i] = temp;
@@ -1331,7 +1331,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                 dst = new byte[sampleCount, signalCount];
                 for (int i = 0; i < signalCount; i++)
                 {
-                    ints[i] = (int)(1 << i);
+                    ints[i] = 1 << i;
                 }
                 Array.Reverse(ints);
 
