@@ -210,11 +210,9 @@ namespace SeeSharpTools.JY.DSP.Utility
         /// <param name="coeffs">滤波器系数</param>
         private static double[] MovingAverageFilter(double[] x, double[] coeffs)
         {
-            var ini = new double[(coeffs.Length - 1) / 2];
-            var ter = new double[(coeffs.Length - 1) / 2];
-            double[] inital_e = ini.Select(num => num = x[0]).ToArray();
-            ter = inital_e.Select(num => num = x[x.Length - 1]).ToArray();
-            return (Filtering.FIRFilter(inital_e.Concat(x).ToArray().Concat(ter).ToArray(), coeffs)).Skip(coeffs.Length - 1).ToArray();
+            double[] inital_e = new double[(coeffs.Length - 1) / 2].Select(num => x[0]).ToArray();
+            double[] ter = inital_e.Select(num => x[x.Length - 1]).ToArray();
+            return Filtering.FIRFilter(inital_e.Concat(x).Concat(ter).ToArray(), coeffs).Skip(coeffs.Length - 1).ToArray();
         }
 
         /// <summary>
@@ -685,7 +683,6 @@ namespace SeeSharpTools.JY.DSP.Utility
                                             DetrendMethod detrendMethod = DetrendMethod.Linear,
                                             int order = 2)
             {
-                detrended = new double[x.Length];
                 trend = new double[x.Length];
 
                 double[] n = MathNet.Numerics.Generate.LinearRange(1, 1, x.Length);
@@ -765,7 +762,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                         case WeightAverageType._2x3MovingTotals:
 
                             var a = MovingAverageFilter(x, _2x3MovingTotalsCoeffs);
-                            a = a.Select(num => num = num / 320).ToArray();
+                            a = a.Select(num => num / 320).ToArray();
 
                             return a;
 
@@ -973,8 +970,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                     double[] sinc = Generation.Analog.SincPattern(N_FIR + 1, 1, N_FIR / (2 * fs), 1 / fs);
                     sinc = sinc.Select(num => num / fs).ToArray();
                     double[] fTemp = win.Zip(sinc, (num1, num2) => num1 * num2).ToArray();
-                    double FIRFs = fs;
-                    double step = FIRFs * (originalSamplingRate < newSamplingRate ? 1 : newSamplingRate / originalSamplingRate);
+                    double step = fs * (originalSamplingRate < newSamplingRate ? 1 : newSamplingRate / originalSamplingRate);
                     int mid_point = ArrayMax(fTemp);
                     int tapCount = (int)Math.Ceiling(mid_point * 2 / step);
                     double offset = mid_point / step;
@@ -1019,7 +1015,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                 double[] result;
                 if (mode == InterpolationMode.Spline)
                 {
-                    int newN = (int)Math.Floor((indexes.Max() - indexes.Min()) * newSamplingRate / 1 + 1);
+                    int newN = (int)Math.Floor((indexes.Max() - indexes.Min()) * newSamplingRate + 1);
                     double diff = (indexes.Max() - indexes.Min()) / (newN - 1);
                     double[] newIndexes = MathNet.Numerics.Generate.LinearRange(indexes.Min(), diff, indexes.Max());
                     double[] newSignal = new double[newIndexes.Length];
@@ -1038,7 +1034,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                 {
                     //定义新的时间基准
                     double init_s = (indexes[0] - indexes.Min()) * newSamplingRate;
-                    init_s = ((init_s % 1) / newSamplingRate) + indexes.Min() + Math.Max(0, init_s / 1) / newSamplingRate;
+                    init_s = ((init_s % 1) / newSamplingRate) + indexes.Min() + Math.Max(0, init_s) / newSamplingRate;
                     arrayLength = (int)(Math.Floor((indexes.Max() - init_s) * newSamplingRate - 1e-9) + 1);
                     result = new double[arrayLength];
                     int rowIndex = 2;
@@ -1105,7 +1101,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                     {
                         for (int j = 0; j < src.GetLength(1); j++)
                         {
-                            dst[i, j] = src[i, j] == 0 ? false : true;
+                            dst[i, j] = src[i, j] != 0;
                         }
                     }
                 }
@@ -1115,7 +1111,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                     {
                         for (int j = src.GetLength(1) - 1; j >= 0; j--)
                         {
-                            dst[i, src.GetLength(1) - 1 - j] = src[i, j] == 0 ? false : true;
+                            dst[i, src.GetLength(1) - 1 - j] = src[i, j] != 0;
                         }
                     }
                 }
