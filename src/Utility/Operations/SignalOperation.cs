@@ -210,9 +210,9 @@ namespace SeeSharpTools.JY.DSP.Utility
         /// <param name="coeffs">滤波器系数</param>
         private static double[] MovingAverageFilter(double[] x, double[] coeffs)
         {
-            double[] inital_e = new double[(coeffs.Length - 1) / 2].Select(num => x[0]).ToArray();
-            double[] ter = inital_e.Select(num => x[x.Length - 1]).ToArray();
-            return Filtering.FIRFilter(inital_e.Concat(x).Concat(ter).ToArray(), coeffs).Skip(coeffs.Length - 1).ToArray();
+            double[] initial = new double[(coeffs.Length - 1) / 2].Select(num => x[0]).ToArray();
+            double[] terminal = initial.Select(num => x[x.Length - 1]).ToArray();
+            return Filtering.FIRFilter(initial.Concat(x).Concat(terminal).ToArray(), coeffs).Skip(coeffs.Length - 1).ToArray();
         }
 
         /// <summary>
@@ -761,10 +761,10 @@ namespace SeeSharpTools.JY.DSP.Utility
                     {
                         case WeightAverageType._2x3MovingTotals:
 
-                            var a = MovingAverageFilter(x, _2x3MovingTotalsCoeffs);
-                            a = a.Select(num => num / 320).ToArray();
+                            var weighted = MovingAverageFilter(x, _2x3MovingTotalsCoeffs);
+                            weighted = weighted.Select(num => num / 320).ToArray();
 
-                            return a;
+                            return weighted;
 
                         case WeightAverageType.Henderson_7_term:
 
@@ -851,7 +851,7 @@ namespace SeeSharpTools.JY.DSP.Utility
                 {
                     double[] bt = new double[x.Length];
                     var initial_t = 0.0;
-                    double[] temp = new double[x.Length + L];
+                    double[] seasonal = new double[x.Length + L];
                     double[,] xSliced = new double[x.Length / L, L];
 
                     // Calculate initial value for T
@@ -881,25 +881,25 @@ namespace SeeSharpTools.JY.DSP.Utility
                         sum.Add(subArray1.Select(num => num / subArray1.Sum()).ToArray(), sum);
                     }
 
-                    Array.Copy(sum.Select(num => num * L / (x.Length / L)).ToArray(), temp, x.Length);
-                    temp[L] = temp[0];
+                    Array.Copy(sum.Select(num => num * L / (x.Length / L)).ToArray(), seasonal, x.Length);
+                    seasonal[L] = seasonal[0];
 
                     if (seasonType == SeasonType.Multiplicative)
                     {
                         for (int i = 1; i < x.Length; i++)
                         {
-                            st[i] = factors.Level * x[i] / temp[i] + (1 - factors.Level) * (st[i - 1] + bt[i - 1]);
+                            st[i] = factors.Level * x[i] / seasonal[i] + (1 - factors.Level) * (st[i - 1] + bt[i - 1]);
                             bt[i] = factors.Trend * (st[i] - st[i - 1]) + (1 - factors.Trend) * bt[i - 1];
-                            temp[i + L] = factors.Season * x[i] / st[i] + (1 - factors.Season) * temp[i];
+                            seasonal[i + L] = factors.Season * x[i] / st[i] + (1 - factors.Season) * seasonal[i];
                         }
                     }
                     else
                     {
                         for (int i = 1; i < x.Length; i++)
                         {
-                            st[i] = factors.Level * (x[i] - temp[i]) + (1 - factors.Level) * (st[i - 1] + bt[i - 1]);
+                            st[i] = factors.Level * (x[i] - seasonal[i]) + (1 - factors.Level) * (st[i - 1] + bt[i - 1]);
                             bt[i] = factors.Trend * (st[i] - st[i - 1]) + (1 - factors.Trend) * bt[i - 1];
-                            temp[i + L] = factors.Season * (x[i] - st[i]) + (1 - factors.Season) * temp[i];
+                            seasonal[i + L] = factors.Season * (x[i] - st[i]) + (1 - factors.Season) * seasonal[i];
                         }
                     }
                 }
@@ -925,12 +925,12 @@ namespace SeeSharpTools.JY.DSP.Utility
                 {
                     double tooth = 1.0;
                     double[] head = new double[(int)Math.Floor(tooth * 2 - 1e-10)];
-                    double[] contacting = head.Concat(x).Concat(head).ToArray();
+                    double[] padded = head.Concat(x).Concat(head).ToArray();
                     newN = (int)Math.Ceiling(((x.Length + head.Length) / originalSamplingRate - (tooth * 2 - 1) / originalSamplingRate) * newSamplingRate);
                     result = new double[newN];
                     for (int i = 0; i < newN; i++)
                     {
-                        result[i] = ArrayManipulation.Interpolate_1D_Array(contacting, i * originalSamplingRate / newSamplingRate + 1);
+                        result[i] = ArrayManipulation.Interpolate_1D_Array(padded, i * originalSamplingRate / newSamplingRate + 1);
                     }
                 }
                 else if (mode == InterpolationMode.Spline)
@@ -977,21 +977,21 @@ namespace SeeSharpTools.JY.DSP.Utility
                     double[] f = fTemp.Select(num => num * step).ToArray();
                     int k = (int)Math.Ceiling(2.0 + offset);
                     double[] head = new double[(int)Math.Floor(k * 2 - 1e-10)];
-                    var contact = head.Concat(x).Concat(head).ToArray();
+                    var padded = head.Concat(x).Concat(head).ToArray();
                     newN = (int)Math.Ceiling(((x.Length + head.Length) / originalSamplingRate - (k * 2 - 1) / originalSamplingRate) * newSamplingRate);
                     result = new double[newN];
 
                     for (int i = 0; i < newN; i++)
                     {
                         double new_x = i * originalSamplingRate / newSamplingRate + 2 * k - 1;
-                        double items = new_x - Math.Floor(new_x);
+                        double fraction = new_x - Math.Floor(new_x);
                         double[] subArray1 = new double[tapCount];
-                        Array.Copy(contact, (int)(Math.Floor(new_x) - Math.Ceiling(offset - items)), subArray1, 0, subArray1.Length);
+                        Array.Copy(padded, (int)(Math.Floor(new_x) - Math.Ceiling(offset - fraction)), subArray1, 0, subArray1.Length);
                         double[] subArray2 = new double[tapCount];
 
                         for (int j = 0; j < tapCount; j++)
                         {
-                            double d = j * step + mid_point - step * (items + Math.Ceiling(offset - items));
+                            double d = j * step + mid_point - step * (fraction + Math.Ceiling(offset - fraction));
                             subArray2[j] = ArrayManipulation.Interpolate_1D_Array(f, d);
                         }
 
@@ -1037,30 +1037,30 @@ namespace SeeSharpTools.JY.DSP.Utility
                     init_s = ((init_s % 1) / newSamplingRate) + indexes.Min() + Math.Max(0, init_s) / newSamplingRate;
                     arrayLength = (int)(Math.Floor((indexes.Max() - init_s) * newSamplingRate - 1e-9) + 1);
                     result = new double[arrayLength];
-                    int rowIndex = 2;
-                    int columnIndex = 0;
+                    int searchStart = 2;
+                    int position = 0;
                     double x1 = 0, x2 = 0, percent = 0;
 
                     for (int i = 0; i < arrayLength; i++)
                     {
-                        columnIndex = rowIndex - 1;
+                        position = searchStart - 1;
                         while (true)
                         {
-                            x1 = indexes[columnIndex - 1];
-                            x2 = indexes[columnIndex];
-                            if (indexes[columnIndex] >= init_s + i / newSamplingRate)
+                            x1 = indexes[position - 1];
+                            x2 = indexes[position];
+                            if (indexes[position] >= init_s + i / newSamplingRate)
                             {
-                                columnIndex++;
+                                position++;
                                 break;
                             }
                             else
                             {
-                                columnIndex++;
+                                position++;
                             }
                         }
                         percent = (init_s + i / newSamplingRate - x1) / (x2 - x1);
-                        result[i] = (1 - percent) * x[columnIndex - 2] + percent * x[columnIndex - 1];
-                        rowIndex = columnIndex;
+                        result[i] = (1 - percent) * x[position - 2] + percent * x[position - 1];
+                        searchStart = position;
                     }
                 }
 
